@@ -646,7 +646,7 @@ namespace Meldaria
                 Logger.Debug("processLogFile=" + processLogFile);
 
                 // 暗号化使用区分
-                useEncrypt = (UseEncryptType)GetRegistry<int>("UseEncrypt", (int)UseEncryptType.Nouse);
+                useEncrypt = (UseEncryptType)GetRegistry<int>("UseEncrypt", (int)UseEncryptType.False);
                 Logger.Debug("useEncrypt=" + useEncrypt);
 
                 // 証明書ファイルパス
@@ -745,7 +745,7 @@ namespace Meldaria
         {
             Logger.Debug("mode=" + mode);
             // 初回起動状態のチェック
-            if (mode == FirstRunType.True || mode == FirstRunType.Empty)
+            if (mode == FirstRunType.True || mode == FirstRunType.False)
             {
                 return true;
             }
@@ -785,7 +785,7 @@ namespace Meldaria
             Logger.Debug("mode=" + mode);
 
             // 題名モードのチェック
-            if (mode == SubjectType.Empty || mode == SubjectType.Counter || mode == SubjectType.FileName)
+            if (mode == SubjectType.None || mode == SubjectType.Counter || mode == SubjectType.FileName)
             {
                 return true;
             }
@@ -871,7 +871,7 @@ namespace Meldaria
             Logger.Debug("mode=" + mode);
 
             // SMTP認証使用区分のチェック
-            if (mode == UseSmtpAuthType.Empty || mode == UseSmtpAuthType.Use)
+            if (mode == UseSmtpAuthType.Nouse || mode == UseSmtpAuthType.Use)
             {
                 return true;
             }
@@ -931,7 +931,7 @@ namespace Meldaria
             Logger.Debug("mode=" + mode);
 
             // ログ出力区分のチェック
-            if (mode == OutputProcessLogType.True || mode == OutputProcessLogType.Empty)
+            if (mode == OutputProcessLogType.True || mode == OutputProcessLogType.False)
             {
                 return true;
             }

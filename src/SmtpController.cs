@@ -31,7 +31,7 @@ namespace Meldaria
         public bool PreSend()
         {
             // 宛先入力チェック
-            if (mainForm.ProcedureMode == MainForm.ProcedureType.Number &&
+            if (mainForm.ProcedureMode == MainForm.ProcedureType.Dial &&
                 Regex.Replace(mainForm.ProcedureText, "[-()]", "").Equals(""))
             {
                 MessageForm.ShowDialog(mainForm, "手順を入力してください",
@@ -156,7 +156,7 @@ namespace Meldaria
 
             //本文
             message.Body = Utils.HalfKanaToFull("#userid=" + Settings.IfaxUserId + "\r\n#passwd=" + Settings.IfaxPassword);
-            if (mainForm.UseTopPage == UseTopPageType.Use)
+            if (mainForm.UseTopPage == MainForm.UseTopPageType.Use)
             {
                 //送付状付
                 message.Body += Utils.HalfKanaToFull(attachmentController.ReadTopPage());
@@ -184,7 +184,7 @@ namespace Meldaria
             string beforeString = Settings.BeforeString;
             string afterString = Settings.AfterString;
 
-            if (mainForm.ProcedureMode == MainForm.ProcedureType.Number &&
+            if (mainForm.ProcedureMode == MainForm.ProcedureType.Dial &&
                 mainForm.SelectSendTimeMode == MainForm.SelectSendTimeType.On)
             {
                 int length = sendTo.Length;
@@ -228,7 +228,7 @@ namespace Meldaria
                                            afterString);
                 }
             }
-            else if (mainForm.ProcedureMode == MainForm.ProcedureType.Number &&
+            else if (mainForm.ProcedureMode == MainForm.ProcedureType.Dial &&
                      mainForm.SelectSendTimeMode == MainForm.SelectSendTimeType.Off)
             {
                 int length = sendTo.Length;
