@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -71,13 +72,16 @@ namespace Meldaria.Tests
     }
 
     /// <summary>
-    /// Answers every modal dialog that matches, while it lives, on the thread that made it, and
-    /// keeps their texts (for MessageForm, the message).
+    /// Answers every window that matches, once, while it lives, on the thread that made it, and
+    /// keeps their texts (for MessageForm, the message). A failure in an answer closes the window
+    /// and is thrown again at the end, so that no test waits on it.
     /// </summary>
     sealed class Dialogs : IDisposable
     {
         public readonly List<string> Texts = new List<string>();
         private readonly Timer timer = new Timer { Interval = 50 };
+        private readonly HashSet<Form> answered = new HashSet<Form>();
+        private ExceptionDispatchInfo failure;
 
         public Dialogs(DialogResult answer) : this(form => form is MessageForm, form => form.DialogResult = answer)
         {
@@ -87,11 +91,19 @@ namespace Meldaria.Tests
         {
             this.timer.Tick += (sender, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && match(f)).ToList())
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && match(f) && this.answered.Add(f)).ToList())
                 {
                     Label label = form.Controls.OfType<Label>().FirstOrDefault();
                     this.Texts.Add(label != null ? label.Text : form.Text);
-                    answer(form);
+                    try
+                    {
+                        answer(form);
+                    }
+                    catch (Exception ex)
+                    {
+                        this.failure = this.failure ?? ExceptionDispatchInfo.Capture(ex);
+                        form.Dispose();
+                    }
                 }
             };
             this.timer.Start();
@@ -100,6 +112,10 @@ namespace Meldaria.Tests
         public void Dispose()
         {
             this.timer.Dispose();
+            if (this.failure != null)
+            {
+                this.failure.Throw();
+            }
         }
     }
 }
