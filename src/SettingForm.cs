@@ -101,30 +101,26 @@ namespace Meldaria
             // 
             // userSettingsControl
             // 
-            this.userSettingsControl.Location = new System.Drawing.Point(6, 6);
+            this.userSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.userSettingsControl.Name = "userSettingsControl";
-            this.userSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.userSettingsControl.TabIndex = 0;
             // 
             // mailSettingsControl
             // 
-            this.mailSettingsControl.Location = new System.Drawing.Point(6, 6);
+            this.mailSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.mailSettingsControl.Name = "mailSettingsControl";
-            this.mailSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.mailSettingsControl.TabIndex = 0;
             // 
             // connectionSettingsControl
             // 
-            this.connectionSettingsControl.Location = new System.Drawing.Point(6, 6);
+            this.connectionSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.connectionSettingsControl.Name = "connectionSettingsControl";
-            this.connectionSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.connectionSettingsControl.TabIndex = 0;
             // 
             // logSettingsControl
             // 
-            this.logSettingsControl.Location = new System.Drawing.Point(6, 6);
+            this.logSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.logSettingsControl.Name = "logSettingsControl";
-            this.logSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.logSettingsControl.TabIndex = 0;
             // 
             // okButton

@@ -14,6 +14,7 @@ namespace Meldaria
         private string[] titles;
         private int pageIndex;
 
+        private System.Windows.Forms.Panel pagePanel;
         private System.Windows.Forms.Label startLabel;
         private Meldaria.UserSettingsControl userSettingsControl;
         private Meldaria.MailSettingsControl mailSettingsControl;
@@ -29,6 +30,7 @@ namespace Meldaria
 
         private void InitializeComponent()
         {
+            this.pagePanel = new System.Windows.Forms.Panel();
             this.startLabel = new System.Windows.Forms.Label();
             this.userSettingsControl = new Meldaria.UserSettingsControl();
             this.mailSettingsControl = new Meldaria.MailSettingsControl();
@@ -39,49 +41,57 @@ namespace Meldaria
             this.nextButton = new System.Windows.Forms.Button();
             this.finishButton = new System.Windows.Forms.Button();
             this.cancelButton = new System.Windows.Forms.Button();
+            this.pagePanel.SuspendLayout();
             this.SuspendLayout();
+            // 
+            // pagePanel
+            // 
+            this.pagePanel.Controls.Add(this.completeLabel);
+            this.pagePanel.Controls.Add(this.logSettingsControl);
+            this.pagePanel.Controls.Add(this.connectionSettingsControl);
+            this.pagePanel.Controls.Add(this.mailSettingsControl);
+            this.pagePanel.Controls.Add(this.userSettingsControl);
+            this.pagePanel.Controls.Add(this.startLabel);
+            this.pagePanel.Location = new System.Drawing.Point(12, 12);
+            this.pagePanel.Name = "pagePanel";
+            this.pagePanel.Size = new System.Drawing.Size(354, 282);
+            this.pagePanel.TabIndex = 0;
             // 
             // startLabel
             // 
-            this.startLabel.Location = new System.Drawing.Point(12, 12);
+            this.startLabel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.startLabel.Name = "startLabel";
-            this.startLabel.Size = new System.Drawing.Size(354, 282);
             this.startLabel.TabIndex = 0;
             this.startLabel.Text = "プロパティウィザードを開始します。\r\n\r\nユーザ、メール、接続、ログの設定を順に行います。\r\n[次へ] を押して進んでください。";
             // 
             // userSettingsControl
             // 
-            this.userSettingsControl.Location = new System.Drawing.Point(12, 12);
+            this.userSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.userSettingsControl.Name = "userSettingsControl";
-            this.userSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.userSettingsControl.TabIndex = 1;
             // 
             // mailSettingsControl
             // 
-            this.mailSettingsControl.Location = new System.Drawing.Point(12, 12);
+            this.mailSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.mailSettingsControl.Name = "mailSettingsControl";
-            this.mailSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.mailSettingsControl.TabIndex = 2;
             // 
             // connectionSettingsControl
             // 
-            this.connectionSettingsControl.Location = new System.Drawing.Point(12, 12);
+            this.connectionSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.connectionSettingsControl.Name = "connectionSettingsControl";
-            this.connectionSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.connectionSettingsControl.TabIndex = 3;
             // 
             // logSettingsControl
             // 
-            this.logSettingsControl.Location = new System.Drawing.Point(12, 12);
+            this.logSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.logSettingsControl.Name = "logSettingsControl";
-            this.logSettingsControl.Size = new System.Drawing.Size(354, 282);
             this.logSettingsControl.TabIndex = 4;
             // 
             // completeLabel
             // 
-            this.completeLabel.Location = new System.Drawing.Point(12, 12);
+            this.completeLabel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.completeLabel.Name = "completeLabel";
-            this.completeLabel.Size = new System.Drawing.Size(354, 282);
             this.completeLabel.TabIndex = 5;
             this.completeLabel.Text = "プロパティの設定が終わりました。\r\n\r\n[完了] を押すと設定を保存します。";
             // 
@@ -136,17 +146,13 @@ namespace Meldaria
             this.Controls.Add(this.finishButton);
             this.Controls.Add(this.nextButton);
             this.Controls.Add(this.backButton);
-            this.Controls.Add(this.completeLabel);
-            this.Controls.Add(this.logSettingsControl);
-            this.Controls.Add(this.connectionSettingsControl);
-            this.Controls.Add(this.mailSettingsControl);
-            this.Controls.Add(this.userSettingsControl);
-            this.Controls.Add(this.startLabel);
+            this.Controls.Add(this.pagePanel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.Name = "SettingWizardForm";
             this.ShowIcon = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.pagePanel.ResumeLayout(false);
             this.ResumeLayout(false);
 
         }

@@ -4,7 +4,8 @@
 # InstallPath under HKEY_CURRENT_USER\Software\CALTEVEX Communications\TG Driver, and the
 # product's Uninstall entry (ProductGuid, DisplayVersion) under HKEY_LOCAL_MACHINE. It puts the
 # driver's Setup.exe stand-in where MeldariaInstaller looks for it and runs MeldariaInstaller
-# through Mono's installutil; --uninstall does the same in reverse.
+# through Mono's installutil; --uninstall runs MeldariaInstaller.Uninstall (through the csharp
+# shell: Mono's installutil /u calls Install) and removes what the install wrote.
 #   bash stubs/install.sh [folder]               (default /opt/meldaria)
 #   bash stubs/install.sh --uninstall [folder]
 set -euo pipefail
@@ -22,7 +23,8 @@ installutil=/usr/lib/mono/4.5/installutil.exe
 
 if $uninstall; then
     cd "$dir"
-    mono "$installutil" /u Meldaria.exe
+    csharp -r:"$dir/Meldaria.exe" -r:System.Configuration.Install \
+        -e 'new Meldaria.MeldariaInstaller().Uninstall(new System.Collections.Hashtable());'
     csharp -e "Microsoft.Win32.Registry.LocalMachine.CreateSubKey(\"$uninstall_key\").DeleteSubKeyTree(\"$guid\", false);
 Microsoft.Win32.Registry.CurrentUser.CreateSubKey(\"Software\\\\CALTEVEX Communications\\\\TG Driver\").DeleteValue(\"InstallPath\", false);"
     cd /
