@@ -92,6 +92,31 @@ namespace Meldaria.Tests
             Assert.Equal("TG Driver [Ver.1.0.0.0]", Settings.MainTitle);
         }
 
+        [Fact]
+        public void TheDebugValueChoosesWhatTheDebugLogKeeps()
+        {
+            Init();
+            string log = Path.Combine(ApplicationData, "debug.log");
+            File.Delete(log);
+            Registry.SetValue(UserKey, "Debug", 0x09, RegistryValueKind.DWord);
+            try
+            {
+                Logger.Init();
+                Logger.Debug("debug line");
+                Logger.Info("info line");
+                Logger.Error("error line");
+            }
+            finally
+            {
+                Registry.SetValue(UserKey, "Debug", 0, RegistryValueKind.DWord);
+                Logger.Init();
+            }
+            string[] lines = File.ReadAllLines(log, System.Text.Encoding.GetEncoding("Shift_JIS"));
+            Assert.Contains(lines, line => line.EndsWith(",debug,StartTests.TheDebugValueChoosesWhatTheDebugLogKeeps(),debug line"));
+            Assert.Contains(lines, line => line.EndsWith(",error,StartTests.TheDebugValueChoosesWhatTheDebugLogKeeps(),error line"));
+            Assert.DoesNotContain(lines, line => line.Contains("info line"));
+        }
+
         [StructLayout(LayoutKind.Sequential)]
         private struct CopyData
         {
