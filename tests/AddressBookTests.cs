@@ -8,11 +8,6 @@ namespace Meldaria.Tests
 {
     public class AddressBookTests
     {
-        private static string[] Names(Form form)
-        {
-            return Find<ListBox>(form, "nameListBox").Items.Cast<object>().Select(item => item.ToString()).ToArray();
-        }
-
         private static void Add(Form form, string name, string dial)
         {
             Find<TextBox>(form, "nameTextBox").Text = name;
@@ -42,19 +37,19 @@ namespace Meldaria.Tests
                     Add(form, "Tanaka21", "03-2121");
                     Add(form, "Sato%", "03-2222");
                     Add(form, "O'Brien", "03-3333");
-                    Assert.Equal(new[] { "O'Brien", "Sato%", "Tanaka21", "Tanaka_1" }, Names(form));
+                    Assert.Equal(new[] { "O'Brien", "Sato%", "Tanaka21", "Tanaka_1" }, ListItems(form, "nameListBox"));
                     Assert.Equal("4 / 4 件", count.Text);
 
                     // Jet's LIKE: '_' and '%' in the search are taken literally, a quote is doubled.
                     Search(form, "a_1");
-                    Assert.Equal(new[] { "Tanaka_1" }, Names(form));
+                    Assert.Equal(new[] { "Tanaka_1" }, ListItems(form, "nameListBox"));
                     Search(form, "o%");
-                    Assert.Equal(new[] { "Sato%" }, Names(form));
+                    Assert.Equal(new[] { "Sato%" }, ListItems(form, "nameListBox"));
                     Assert.Equal("1 / 4 件", count.Text);
                     Add(form, "Ito", "03-4444");
                     Assert.Equal("1 / 5 件", count.Text);
                     Search(form, "'b");
-                    Assert.Equal(new[] { "O'Brien" }, Names(form));
+                    Assert.Equal(new[] { "O'Brien" }, ListItems(form, "nameListBox"));
 
                     Search(form, "");
                     Find<ListBox>(form, "nameListBox").SelectedItem = "Sato%";
@@ -62,7 +57,7 @@ namespace Meldaria.Tests
                     Find<TextBox>(form, "nameTextBox").Text = "Abe";
                     Find<TextBox>(form, "dialTextBox").Text = "03-5555";
                     Click(form, "updateButton");
-                    Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka21", "Tanaka_1" }, Names(form));
+                    Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka21", "Tanaka_1" }, ListItems(form, "nameListBox"));
                     Assert.Equal("Abe", Find<ListBox>(form, "nameListBox").SelectedItem);
 
                     Find<ListBox>(form, "nameListBox").SelectedItem = "Tanaka21";
@@ -75,7 +70,7 @@ namespace Meldaria.Tests
                     {
                         Click(form, "deleteButton");
                     }
-                    Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka_1" }, Names(form));
+                    Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka_1" }, ListItems(form, "nameListBox"));
                     Assert.Equal("4 / 4 件", count.Text);
 
                     Assert.Throws<DialReferenceException>(() => new DialReferenceController((DialReferenceForm)form).Update("Nobody", "Nobody", "0"));
@@ -93,7 +88,7 @@ namespace Meldaria.Tests
                 using (DialReferenceForm again = new DialReferenceForm(mainForm))
                 {
                     again.Show();
-                    Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka_1" }, Names(again));
+                    Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka_1" }, ListItems(again, "nameListBox"));
                 }
             }
         }

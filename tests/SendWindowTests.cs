@@ -10,11 +10,6 @@ namespace Meldaria.Tests
 {
     public class SendWindowTests
     {
-        private static string[] Items(Form form)
-        {
-            return Find<ListBox>(form, "attachmentListBox").Items.Cast<object>().Select(item => item.ToString()).ToArray();
-        }
-
         [Fact]
         public void TheAttachmentsAreMovedRenamedAndRemoved()
         {
@@ -27,11 +22,11 @@ namespace Meldaria.Tests
                 list.SelectedIndex = 0;
                 Assert.False(Find<Button>(form, "upButton").Enabled);
                 Click(form, "downButton");
-                Assert.Equal(new[] { "page2", "page1" }, Items(form));
+                Assert.Equal(new[] { "page2", "page1" }, ListItems(form, "attachmentListBox"));
                 Assert.Equal(1, list.SelectedIndex);
                 Assert.False(Find<Button>(form, "downButton").Enabled);
                 Click(form, "upButton");
-                Assert.Equal(new[] { "page1", "page2" }, Items(form));
+                Assert.Equal(new[] { "page1", "page2" }, ListItems(form, "attachmentListBox"));
                 Assert.Equal(0, list.SelectedIndex);
 
                 // The rename dialog refuses an empty name and one that cannot be a file name.
@@ -50,19 +45,19 @@ namespace Meldaria.Tests
                     Click(form, "renameButton");
                 }
                 Assert.Equal(new[] { "ファイル名を入力してください", "ファイル名に使用できない文字が含まれています" }, refused);
-                Assert.Equal(new[] { "請求書", "page2" }, Items(form));
+                Assert.Equal(new[] { "請求書", "page2" }, ListItems(form, "attachmentListBox"));
                 Assert.Equal(new[] { "請求書.tif", "page2.tif" }, form.AttachmentController.GetAllFileName());
 
                 using (new Dialogs(DialogResult.No))
                 {
                     Click(form, "removeButton");
                 }
-                Assert.Equal(2, Items(form).Length);
+                Assert.Equal(2, ListItems(form, "attachmentListBox").Length);
                 using (new Dialogs(DialogResult.Yes))
                 {
                     Click(form, "removeButton");
                 }
-                Assert.Equal(new[] { "page2" }, Items(form));
+                Assert.Equal(new[] { "page2" }, ListItems(form, "attachmentListBox"));
                 Assert.False(File.Exists(tiffs[0]));
                 Assert.Equal(0, list.SelectedIndex);
             }
@@ -79,14 +74,14 @@ namespace Meldaria.Tests
             {
                 form.Show();
                 Find<CheckBox>(form, "topPageCheckBox").Checked = true;
-                Assert.Equal(new[] { "送付状", "page1" }, Items(form));
+                Assert.Equal(new[] { "送付状", "page1" }, ListItems(form, "attachmentListBox"));
                 Assert.Equal("\r\n送付状です", form.AttachmentController.ReadTopPage());
                 AttachmentController attachments = form.AttachmentController;
                 Assert.False(attachments.IsItemRemovable(0) || attachments.IsItemRenamable(0) || attachments.IsItemDownMovable(0));
                 Assert.False(attachments.IsItemUpMovable(1));
 
                 Find<CheckBox>(form, "topPageCheckBox").Checked = false;
-                Assert.Equal(new[] { "page1" }, Items(form));
+                Assert.Equal(new[] { "page1" }, ListItems(form, "attachmentListBox"));
             }
         }
 

@@ -22,11 +22,6 @@ namespace Meldaria.Tests
                 .Invoke(null, new object[] { arguments });
         }
 
-        private static string[] Items(Form form)
-        {
-            return Find<ListBox>(form, "attachmentListBox").Items.Cast<object>().Select(item => item.ToString()).ToArray();
-        }
-
         [Fact]
         public void WithoutTheSwitchTheProgramEndsAndKeepsTheFiles()
         {
@@ -70,7 +65,7 @@ namespace Meldaria.Tests
             }))
             using (new Dialogs(form => form is MainForm, mainForm =>
             {
-                listed = Items(mainForm);
+                listed = ListItems(mainForm, "attachmentListBox");
                 mainForm.Close();
             }))
             using (new Dialogs(DialogResult.Yes))
@@ -140,7 +135,7 @@ namespace Meldaria.Tests
                 typeof(MainForm).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, message);
                 Marshal.FreeCoTaskMem(pointer);
 
-                Assert.Equal(new[] { "page1", "page2" }, Items(form));
+                Assert.Equal(new[] { "page1", "page2" }, ListItems(form, "attachmentListBox"));
                 Assert.Equal(MainForm.SendableType.Enable, form.SendableMode);
             }
         }

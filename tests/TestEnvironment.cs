@@ -65,6 +65,12 @@ namespace Meldaria.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        /// <summary>The texts of a list box's items, in order.</summary>
+        public static string[] ListItems(Control parent, string name)
+        {
+            return Find<ListBox>(parent, name).Items.Cast<object>().Select(item => item.ToString()).ToArray();
+        }
+
         public static void Click(Control parent, string name)
         {
             Find<Button>(parent, name).PerformClick();
