@@ -250,7 +250,8 @@ namespace Meldaria
 					}
 				}
 
-				System.Diagnostics.Process.Start(Settings.TopPageFilePath);
+				using(System.Diagnostics.Process.Start(Settings.TopPageFilePath))
+				{}
 			}
 			catch(Exception e)
 			{

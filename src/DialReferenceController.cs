@@ -209,6 +209,11 @@ namespace Meldaria
         {
             try
             {
+                // A name is kept once, so that Update and Delete change exactly one row.
+                if (this.SelectDialByName(name) != null)
+                {
+                    throw new DialReferenceException("同じ名称の宛先が既に登録されています。");
+                }
                 string query =
                     "insert into DialTable (name, dial) values('"
                     + EscapeValue(name) + "', '" + EscapeValue(dial) + "')";
@@ -243,6 +248,10 @@ namespace Meldaria
                 // The position is taken before the update, because the old name no longer exists
                 // afterwards.
                 int index = this.SelectRecordNumByName(oldName);
+                if (newName != oldName && this.SelectDialByName(newName) != null)
+                {
+                    throw new DialReferenceException("同じ名称の宛先が既に登録されています。");
+                }
 
                 string query = "update DialTable set name='" + EscapeValue(newName)
                     + "', dial='" + EscapeValue(dial)

@@ -293,7 +293,14 @@ namespace Meldaria
 
         private void addButton_Click(object sender, EventArgs e)
         {
-            this.dialReferenceController.Insert(this.nameTextBox.Text, this.dialTextBox.Text);
+            try
+            {
+                this.dialReferenceController.Insert(this.nameTextBox.Text, this.dialTextBox.Text);
+            }
+            catch (DialReferenceException ex)
+            {
+                MessageForm.ShowDialog(this, ex.Message, "EVDEFEN Driver ", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private void updateButton_Click(object sender, EventArgs e)

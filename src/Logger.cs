@@ -120,8 +120,8 @@ namespace Meldaria
                		using(StreamWriter sw = new StreamWriter(Settings.ProcessLogFile, true, Encoding.GetEncoding("Shift_JIS")))
                 	{
 						// Newlines in the detail become spaces so that each record stays on one
-						// line.
-						sw.WriteLine("{0},\"{1}\",{2},{3},\"{4}\",{5},{6}", number, DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"), (int)result, detail.Replace("\n", " "), sendto, useencrypt, attach);
+						// line, and the detail is quoted so that its commas stay in one column.
+						sw.WriteLine("{0},\"{1}\",{2},\"{3}\",\"{4}\",{5},{6}", number, DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"), (int)result, detail.Replace("\r\n", " ").Replace("\n", " ").Replace("\"", "\"\""), sendto, useencrypt, attach);
 					}
 				}
 				catch(Exception ex)

@@ -356,6 +356,7 @@ namespace Meldaria
                 Logger.Debug("select folder path=" + dialog.SelectedPath);
                 destFileDirectoryTextBox.Text = dialog.SelectedPath;
             }
+            dialog.Dispose();
         }
 
         private void destFileDirectoryResetBotton_Click(object sender, System.EventArgs e)
@@ -373,6 +374,7 @@ namespace Meldaria
                 Logger.Debug("select folder path=" + dialog.FileName);
                 topPageFilePathTextBox.Text = dialog.FileName;
             }
+            dialog.Dispose();
         }
 
         private void topPageResetButton_Click(object sender, System.EventArgs e)
@@ -416,7 +418,7 @@ namespace Meldaria
             dialog.Title = "証明書ファイルを選択してください";
             if (!string.IsNullOrEmpty(Settings.CerFilePath)) 
             {
-                dialog.InitialDirectory = Settings.CerFilePath;
+                dialog.InitialDirectory = System.IO.Path.GetDirectoryName(Settings.CerFilePath);
             }
             dialog.Filter = "All Files (*.*)|*";
 
@@ -425,6 +427,7 @@ namespace Meldaria
             {
                 this.cerFilePathTextBox.Text = dialog.FileName;
             }
+            dialog.Dispose();
         }
 
         private void cerFileResetButton_Click(object sender, System.EventArgs e)

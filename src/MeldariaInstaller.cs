@@ -115,6 +115,10 @@ namespace Meldaria
                 Logger.Debug(ex.Message);
                 throw new InstallException(ex.Message);
             }
+            finally
+            {
+                p.Dispose();
+            }
             Logger.Debug("Install end");
         }
 
@@ -167,6 +171,10 @@ namespace Meldaria
             {
                 Logger.Debug(ex.Message);
                 throw new InstallException(ex.Message);
+            }
+            finally
+            {
+                p.Dispose();
             }
             Logger.Debug("Uninstall end");
         }

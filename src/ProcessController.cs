@@ -256,9 +256,9 @@ namespace Meldaria
             COPYDATASTRUCT data = new COPYDATASTRUCT();
             // The value 1 is passed as the message kind in dwData for the receiving window.
             data.dwData = (IntPtr)1; // 1
-            // The size is the Shift_JIS byte count plus one for the terminating zero, so "\nab"
-            // gives 3 + 1 = 4, and each double-byte character adds 2.
-            data.cbData = (uint)System.Text.Encoding.GetEncoding("Shift_JIS").GetByteCount(msg) + 1;
+            // lpData is sent as UTF-16, so the size is its byte count plus two for the terminating
+            // zero: "\nab" gives 6 + 2 = 8.
+            data.cbData = (uint)System.Text.Encoding.Unicode.GetByteCount(msg) + 2;
             data.lpData = msg;
         
             try{
@@ -269,6 +269,8 @@ namespace Meldaria
                 // The data is sent before the window is restored and raised, so the running copy
                 // gets the arguments before it comes to the front.
                 SendMessage((IntPtr)hWnd, WM_COPYDATA, IntPtr.Zero, iptrData);
+                Marshal.DestroyStructure(iptrData, typeof(COPYDATASTRUCT));
+                Marshal.FreeCoTaskMem(iptrData);
                 SendMessage((IntPtr)hWnd, WM_SYSCOMMAND, (IntPtr)SC_RESTORE, IntPtr.Zero);
                 SetForegroundWindow((IntPtr)hWnd);
             }catch (Exception e){

@@ -445,7 +445,7 @@ namespace Meldaria
                 Logger.Debug("Application Version=" + Version);
 
                 //レジストリ（TG Driver）がなければ作る
-                Registry.CurrentUser.CreateSubKey("Software\\CALTEVEX Communications\\TG Driver");
+                Registry.CurrentUser.CreateSubKey("Software\\CALTEVEX Communications\\TG Driver").Close();
                 Logger.Debug("CreateSubKey (Software\\CALTEVEX Communications\\TG Driver)");
 
                 //ドライバインストールパス

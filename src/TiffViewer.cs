@@ -486,7 +486,10 @@ namespace Meldaria
 					return false;
 				}
 				// The bitmap is scaled first and rotated afterwards, so width and height swap
-				// after scaling, not before.
+				// after scaling, not before. The bitmaps of the previous redraw are released once
+				// the new one is shown.
+				Image prevImg = curImg;
+				Image prevShownImg = pictureBox1.Image;
 				curImg = new Bitmap(orgImg, width, height);
 				if(rotate == 1){
 					lotateState++;
@@ -528,9 +531,16 @@ namespace Meldaria
 					using(Graphics g = Graphics.FromImage(revImg)){
 						g.DrawImage(curImg, new Rectangle(0, 0, curImg.Width, curImg.Height), 0, 0, curImg.Width, curImg.Height, GraphicsUnit.Pixel, attr);
 					}
+					attr.Dispose();
 					pictureBox1.Image = revImg;
 				}else{
 					pictureBox1.Image = curImg;
+				}
+				if(prevShownImg != null && prevShownImg != prevImg){
+					prevShownImg.Dispose();
+				}
+				if(prevImg != null){
+					prevImg.Dispose();
 				}
 				toolStripStatusLabelPage.Text = string.Format("{0}/{1} ページ   {2}% 表示", viewPage, maxPage, ratio);
 				changeButtonStatus();
@@ -777,11 +787,13 @@ namespace Meldaria
 			}
 		}
 		/// <summary>
-		/// curImg is the latest scaled page; older bitmaps that have been replaced are not disposed
-		/// here.
+		/// curImg is the latest scaled page; older bitmaps were disposed when they were replaced.
 		/// </summary>
 		private void TiffViewer_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
+			if(pictureBox1.Image != curImg){
+				pictureBox1.Image.Dispose();
+			}
 			curImg.Dispose();
 			orgImg.Dispose();
 		}

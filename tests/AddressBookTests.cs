@@ -48,6 +48,13 @@ namespace Meldaria.Tests
                     Assert.Equal("1 / 4 件", count.Text);
                     Add(form, "Ito", "03-4444");
                     Assert.Equal("1 / 5 件", count.Text);
+                    // A name is kept once, whether it is added or an entry is renamed to it.
+                    using (Dialogs refused = new Dialogs(DialogResult.OK))
+                    {
+                        Add(form, "Ito", "03-4445");
+                        Assert.Equal("同じ名称の宛先が既に登録されています。", refused.Texts.Single());
+                    }
+                    Assert.Equal("1 / 5 件", count.Text);
                     Search(form, "'b");
                     Assert.Equal(new[] { "O'Brien" }, ListItems(form, "nameListBox"));
 
@@ -59,6 +66,12 @@ namespace Meldaria.Tests
                     Click(form, "updateButton");
                     Assert.Equal(new[] { "Abe", "Ito", "O'Brien", "Tanaka21", "Tanaka_1" }, ListItems(form, "nameListBox"));
                     Assert.Equal("Abe", Find<ListBox>(form, "nameListBox").SelectedItem);
+                    Find<TextBox>(form, "nameTextBox").Text = "Ito";
+                    using (new Dialogs(DialogResult.OK))
+                    {
+                        Click(form, "updateButton");
+                    }
+                    Assert.Equal("03-5555", new DialReferenceController((DialReferenceForm)form).SelectDialByName("Abe"));
 
                     Find<ListBox>(form, "nameListBox").SelectedItem = "Tanaka21";
                     using (new Dialogs(DialogResult.No))

@@ -89,7 +89,7 @@ namespace Meldaria.Tests
             }
 
             string encrypted = Settings.UseEncrypt == UseEncryptType.True ? "1" : "0";
-            Assert.Matches("^7,\"[0-9/]+ [0-9:]+\",0,0,\"" + Recipient + "\"," + encrypted + ",\"送付状.txt\",\"page1.tif\",\"page2.tif\"$",
+            Assert.Matches("^7,\"[0-9/]+ [0-9:]+\",0,\"0\",\"" + Recipient + "\"," + encrypted + ",\"送付状.txt\",\"page1.tif\",\"page2.tif\"$",
                 File.ReadAllText(Settings.ProcessLogFile, Encoding.GetEncoding("Shift_JIS")).TrimEnd());
             Assert.Matches("^7,\"[0-9/]+ [0-9:]+\",\"" + Recipient + "\"," + encrypted + ",\"送付状.txt\",\"page1.tif\",\"page2.tif\"$",
                 File.ReadAllText(Settings.SendLogFile, Encoding.GetEncoding("Shift_JIS")).TrimEnd());

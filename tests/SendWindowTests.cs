@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -129,7 +130,7 @@ namespace Meldaria.Tests
             Assert.True(form.IsDisposed);
             Assert.False(File.Exists(tiffs[0]));
             string line = File.ReadAllLines(Settings.ProcessLogFile, Encoding.GetEncoding("Shift_JIS")).Single();
-            Assert.Matches("^" + Settings.SendCount + ",\"[0-9/]+ [0-9:]+\",999,0,\"9x@ifax-gateway.example\",0,\"page1.tif\"$", line);
+            Assert.Matches("^" + Settings.SendCount + ",\"[0-9/]+ [0-9:]+\",999,\"0\",\"9x@ifax-gateway.example\",0,\"page1.tif\"$", line);
         }
 
         [Fact]
@@ -150,6 +151,15 @@ namespace Meldaria.Tests
 
                 button("toolStripButtonZoomSize").PerformClick();
                 Assert.Equal("2/2 ページ   120% 表示", status.Text);
+
+                // A redraw releases the bitmaps it replaces, an inverted copy too.
+                PictureBox picture = Find<PictureBox>(viewer, "pictureBox1");
+                Image shown = picture.Image;
+                button("toolStripButtonReverse").PerformClick();
+                Image inverted = picture.Image;
+                button("toolStripButtonReverse").PerformClick();
+                Assert.Throws<ArgumentException>(() => shown.Width);
+                Assert.Throws<ArgumentException>(() => inverted.Width);
 
                 // 400x300 pixels at 204x98 dpi stand about twice as high as wide.
                 int width = viewer.getWidth(), height = viewer.getHeight();
