@@ -317,18 +317,18 @@ namespace Meldaria
             // it literally. For example, "a_b'c" becomes "a[_]b''c".
             str = str.Replace("'", "''");
 
-            var EscapeTargetChars = new System.Collections.Generic.List<string>();
-            EscapeTargetChars.Add("[");
-            EscapeTargetChars.Add("]");
-            EscapeTargetChars.Add("%");
-            EscapeTargetChars.Add("_");
+            var escapeTargetChars = new System.Collections.Generic.List<string>();
+            escapeTargetChars.Add("[");
+            escapeTargetChars.Add("]");
+            escapeTargetChars.Add("%");
+            escapeTargetChars.Add("_");
 
             string result = "";
 
             for(int i=0; i< str.Length; i++){
                 String c = str.Substring(i,1);
 
-                if(EscapeTargetChars.IndexOf(c) >= 0){
+                if(escapeTargetChars.IndexOf(c) >= 0){
                     result += "["+ c +"]";
                 }else{
                     result += c;

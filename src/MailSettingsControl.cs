@@ -18,7 +18,7 @@ namespace Meldaria
         private System.Windows.Forms.TextBox destFileDirectoryTextBox;
         private System.Windows.Forms.Button destFileDirectorySetButton;
         private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.Button destFileDirectoryResetBotton;
+        private System.Windows.Forms.Button destFileDirectoryResetButton;
         private System.Windows.Forms.Label label5;
         private System.Windows.Forms.TextBox topPageFilePathTextBox;
         private System.Windows.Forms.Button topPageSetButton;
@@ -59,7 +59,7 @@ namespace Meldaria
             this.destFileDirectoryTextBox = new System.Windows.Forms.TextBox();
             this.destFileDirectorySetButton = new System.Windows.Forms.Button();
             this.label4 = new System.Windows.Forms.Label();
-            this.destFileDirectoryResetBotton = new System.Windows.Forms.Button();
+            this.destFileDirectoryResetButton = new System.Windows.Forms.Button();
             this.label5 = new System.Windows.Forms.Label();
             this.topPageFilePathTextBox = new System.Windows.Forms.TextBox();
             this.topPageSetButton = new System.Windows.Forms.Button();
@@ -135,15 +135,15 @@ namespace Meldaria
             this.label4.TabIndex = 6;
             this.label4.Text = "宛先ファイルの格納先ディレクトリを指定します。";
             // 
-            // destFileDirectoryResetBotton
+            // destFileDirectoryResetButton
             // 
-            this.destFileDirectoryResetBotton.Location = new System.Drawing.Point(306, 72);
-            this.destFileDirectoryResetBotton.Name = "destFileDirectoryResetBotton";
-            this.destFileDirectoryResetBotton.Size = new System.Drawing.Size(45, 23);
-            this.destFileDirectoryResetBotton.TabIndex = 7;
-            this.destFileDirectoryResetBotton.Text = "削除";
-            this.destFileDirectoryResetBotton.UseVisualStyleBackColor = true;
-            this.destFileDirectoryResetBotton.Click += new System.EventHandler(this.destFileDirectoryResetBotton_Click);
+            this.destFileDirectoryResetButton.Location = new System.Drawing.Point(306, 72);
+            this.destFileDirectoryResetButton.Name = "destFileDirectoryResetButton";
+            this.destFileDirectoryResetButton.Size = new System.Drawing.Size(45, 23);
+            this.destFileDirectoryResetButton.TabIndex = 7;
+            this.destFileDirectoryResetButton.Text = "削除";
+            this.destFileDirectoryResetButton.UseVisualStyleBackColor = true;
+            this.destFileDirectoryResetButton.Click += new System.EventHandler(this.destFileDirectoryResetButton_Click);
             // 
             // label5
             // 
@@ -266,7 +266,7 @@ namespace Meldaria
             this.Controls.Add(this.topPageSetButton);
             this.Controls.Add(this.topPageFilePathTextBox);
             this.Controls.Add(this.label5);
-            this.Controls.Add(this.destFileDirectoryResetBotton);
+            this.Controls.Add(this.destFileDirectoryResetButton);
             this.Controls.Add(this.label4);
             this.Controls.Add(this.destFileDirectorySetButton);
             this.Controls.Add(this.destFileDirectoryTextBox);
@@ -359,7 +359,7 @@ namespace Meldaria
             dialog.Dispose();
         }
 
-        private void destFileDirectoryResetBotton_Click(object sender, System.EventArgs e)
+        private void destFileDirectoryResetButton_Click(object sender, System.EventArgs e)
         {
             destFileDirectoryTextBox.Text = "";
         }

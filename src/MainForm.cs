@@ -424,7 +424,7 @@ namespace Meldaria
             Logger.Debug("alternate index=" + index1 + " and index=" + index2);
 
             // 画面操作によるコントロールイベント抑止
-            this.SetAllTabIndex(this, false);
+            this.SetAllTabStop(this, false);
 
             // 入れ替え対象のリストボックスアイテム（ItemはObjectクラス）
             object fromItem = this.attachmentListBox.Items[index1];
@@ -438,7 +438,7 @@ namespace Meldaria
             this.attachmentListBox.Items[index1] = toItem;
 
             // 画面操作によるコントロールイベント再開
-            this.SetAllTabIndex(this, true);
+            this.SetAllTabStop(this, true);
         }
 
         /// <summary>
@@ -450,7 +450,7 @@ namespace Meldaria
             Logger.Debug("remove (index=" + index + ", Items.Coout=" + this.attachmentListBox.Items.Count + ")");
 
             // 画面操作によるコントロールイベント抑止
-            this.SetAllTabIndex(this, false);
+            this.SetAllTabStop(this, false);
 
             // アイテムを削除する
             if (this.attachmentListBox.Items.Count == 1)
@@ -478,7 +478,7 @@ namespace Meldaria
             }
 
             // 画面操作によるコントロールイベント再開
-            this.SetAllTabIndex(this, true);
+            this.SetAllTabStop(this, true);
             this.attachmentListBox.Focus();	// 見た目は残っているのに全てのタブインデックスがTrue?になってしまっているので正す
 
             // 添付データが0件の場合は送信ボタンを無効にする
@@ -542,13 +542,13 @@ namespace Meldaria
         /// </summary>
         /// <param name="control">TabStop プロパティを有効/無効にするフォーム</param>
         /// <param name="b">有効:True,無効:False</param>
-        private void SetAllTabIndex(Control control, Boolean b)
+        private void SetAllTabStop(Control control, Boolean b)
         {
             // Children are handled before their parent, so nested controls inside the group boxes
             // are reached too.
             foreach (Control ctl in control.Controls)
             {
-                this.SetAllTabIndex(ctl, b);
+                this.SetAllTabStop(ctl, b);
                 ctl.TabStop = b;
             }
         }

@@ -20,7 +20,7 @@ namespace Meldaria
         /// </summary>
         public struct DRIVER_CODE
         {
-            public const int SETUP_SUCESS = 0;                  // 正常終了
+            public const int SETUP_SUCCESS = 0;                 // 正常終了
             public const int SETUP_USER_CANCEL = 1;             // ユーザ中止
             public const int SETUP_INVALID_OPERATION = 2;       // 無効な操作
             public const int SETUP_READINIFILE_ERROR = 3;       // setup.iniの読み込みエラー
@@ -106,7 +106,7 @@ namespace Meldaria
                     case DRIVER_CODE.SETUP_INTERNAL_ERROR:
                     default:
                         throw new InstallException("ドライバのインストール中にエラーが発生しました (code=" + p.ExitCode + ")");
-                    case DRIVER_CODE.SETUP_SUCESS:
+                    case DRIVER_CODE.SETUP_SUCCESS:
                     case DRIVER_CODE.SETUP_INVALID_OPERATION:
                         break;
                 }
@@ -162,7 +162,7 @@ namespace Meldaria
                     case DRIVER_CODE.SETUP_INTERNAL_ERROR:
                     default:
                         throw new InstallException("ドライバのアンインストール中にエラーが発生しました (code=" + p.ExitCode + ")");
-                    case DRIVER_CODE.SETUP_SUCESS:
+                    case DRIVER_CODE.SETUP_SUCCESS:
                     case DRIVER_CODE.SETUP_INVALID_OPERATION:
                         break;
                 }

@@ -56,7 +56,7 @@ namespace Meldaria
                     if(runType == RunType.First){
                         sendMsg = FirstRun(proc, msg);
                     } else if (runType == RunType.Normal){
-                        sendMsg = NormaRun(proc,msg);
+                        sendMsg = NormalRun(proc,msg);
                     } else if(runType == RunType.Wizard){
                         sendMsg = WizardRun(proc);
                     }
@@ -119,7 +119,7 @@ namespace Meldaria
         /// <param name="process"></param>
         /// <param name="msg"></param>
         /// <returns></returns>
-        private bool NormaRun(Process process, String msg){
+        private bool NormalRun(Process process, String msg){
             //メッセージポスト終了待ち
             int waitTime = 60000; 
             int interval = 100;
@@ -177,7 +177,7 @@ namespace Meldaria
                     MessageBox.Show("TG Driver起動中はプロパティウィザードを使用できません。\n\nTG Driverの[プロパティ]ボタンを押してプロパティを変更してください。", "TG Driver ", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return true;
                 //既にタイトル表示面は存在しているため起動する必要なし
-                } else if (isWizardTitle(process.MainWindowTitle)){
+                } else if (IsWizardTitle(process.MainWindowTitle)){
                     return true;
                 } else {
                     System.Threading.Thread.Sleep(interval);
@@ -209,7 +209,7 @@ namespace Meldaria
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        private bool isWizardTitle(String str){
+        private bool IsWizardTitle(String str){
             // The titles must match the wizard page titles exactly, because any other title keeps
             // the loop polling.
             switch (str){

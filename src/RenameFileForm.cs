@@ -102,7 +102,7 @@ namespace Meldaria
         private void okButton_Click(object sender, EventArgs e)
         {
             string name = this.nameTextBox.Text;
-            if (!Settings.VerifyAttachementFileName(name))
+            if (!Settings.VerifyAttachmentFileName(name))
             {
                 MessageForm.ShowDialog(this, "ファイル名を入力してください", "EVDEFEN Driver ", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 this.nameTextBox.Focus();

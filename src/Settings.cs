@@ -346,9 +346,9 @@ namespace Meldaria
         /// defaultValue when the value name is absent, but returns null when the key itself is
         /// missing.
         /// </summary>
-        private static Type GetRegistry<Type>(String valueName, Type defaultValue)
+        private static T GetRegistry<T>(String valueName, T defaultValue)
         {
-            return (Type)Registry.GetValue(registryPath, valueName, defaultValue);
+            return (T)Registry.GetValue(registryPath, valueName, defaultValue);
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace Meldaria
         /// else REG_DWORD, so only String and int are suitable type arguments. A null value throws
         /// on GetType.
         /// </summary>
-        private static void SetRegistry<Type>(String valueName, Type value)
+        private static void SetRegistry<T>(String valueName, T value)
         {
             if (value.GetType().FullName == "System.String")
             {
@@ -634,7 +634,7 @@ namespace Meldaria
                 Logger.Debug("outputProcessLog=" + outputProcessLog);
                 // Unlike the other checks, a failed check here resets only the field and does not
                 // write the corrected value back to the registry.
-                if (VerifyOutputProgressLog(outputProcessLog) == false)
+                if (VerifyOutputProcessLog(outputProcessLog) == false)
                 {
                     // データがおかしい場合、Falseにする
                     outputProcessLog = OutputProcessLogType.False;
@@ -654,15 +654,15 @@ namespace Meldaria
 
                 // iniファイル情報取得
                 StringBuilder str = new System.Text.StringBuilder(256);
-                string Path = ApplicationRoot + @"\TG Driver.ini";
+                string iniFilePath = ApplicationRoot + @"\TG Driver.ini";
 
                 // 暗号化前文字列取得
-                GetPrivateProfileString("SpecialWords", "before", "", str, 256, Path);
+                GetPrivateProfileString("SpecialWords", "before", "", str, 256, iniFilePath);
                 beforeString = str.ToString();
                 Logger.Debug("beforeString=" + beforeString);
 
                 // 暗号化後文字列取得
-                GetPrivateProfileString("SpecialWords", "after", "", str, 256, Path);
+                GetPrivateProfileString("SpecialWords", "after", "", str, 256, iniFilePath);
                 afterString = str.ToString();
                 Logger.Debug("afterString=" + afterString);
             }
@@ -800,7 +800,7 @@ namespace Meldaria
         /// </summary>
         /// <param name="name"></param>
         /// <returns>true:正常、false:異常</returns>
-        public static bool VerifyAttachementFileName(String name)
+        public static bool VerifyAttachmentFileName(String name)
         {
             Logger.Debug("name=" + name);
 
@@ -828,16 +828,16 @@ namespace Meldaria
                 return false;
             }
 
-            String[] adressArr = address.Split('@');
+            String[] addressParts = address.Split('@');
 
             // @のチェック(@がちょうど1つ)
-            if (adressArr.Length != 2)
+            if (addressParts.Length != 2)
             {
                 return false;
             }
 
             // ドメイン「.(ドット)」のチェック
-            if (adressArr[1].Contains(".") == false)
+            if (addressParts[1].Contains(".") == false)
             {
                 return false;
             }
@@ -926,7 +926,7 @@ namespace Meldaria
         /// </summary>
         /// <param name="mode"></param>
         /// <returns>true:正常、false:異常</returns>
-        public static bool VerifyOutputProgressLog(OutputProcessLogType mode)
+        public static bool VerifyOutputProcessLog(OutputProcessLogType mode)
         {
             Logger.Debug("mode=" + mode);
 

@@ -35,7 +35,7 @@ namespace Meldaria
 		/// Quarter turns clockwise, always kept in 0..3; 1, 2 and 3 map to 90, 180 and 270 degrees
 		/// in ViewImage.
 		/// </summary>
-		private int lotateState;
+		private int rotateState;
 		private bool reverse;
 		/// <summary>
 		/// Horizontal over vertical DPI, used to stretch the height so pages with unequal
@@ -373,7 +373,7 @@ namespace Meldaria
 		{
 			int retVal = -1;
 			if(setImageFg){
-				switch(lotateState){
+				switch(rotateState){
 					case 0:
 					case 2:
 						// Only the vertical axis is scaled by baseRatio, which matches how
@@ -398,7 +398,7 @@ namespace Meldaria
 		{
 			int retVal = -1;
 			if(setImageFg){
-				switch(lotateState){
+				switch(rotateState){
 					case 0:
 					case 2:
 						retVal = orgImg.Size.Width;
@@ -424,7 +424,7 @@ namespace Meldaria
 			viewPage = 1;
 			ratio = 100;
 			autoRatio = 0;
-			lotateState = 0;
+			rotateState = 0;
 			reverse = false;
 			if(filename == null){
 				return false;
@@ -492,17 +492,17 @@ namespace Meldaria
 				Image prevShownImg = pictureBox1.Image;
 				curImg = new Bitmap(orgImg, width, height);
 				if(rotate == 1){
-					lotateState++;
-					if(lotateState > 3){
-						lotateState = 0;
+					rotateState++;
+					if(rotateState > 3){
+						rotateState = 0;
 					}
 				}else if(rotate == -1){
-					lotateState--;
-					if(lotateState < 0){
-						lotateState = 3;
+					rotateState--;
+					if(rotateState < 0){
+						rotateState = 3;
 					}
 				}
-				switch(lotateState){
+				switch(rotateState){
 					case 1:
 						curImg.RotateFlip(RotateFlipType.Rotate90FlipNone);
 						break;
@@ -603,7 +603,7 @@ namespace Meldaria
 		{
 			ViewImage(0, 0, 1);
 			// The refit runs after the rotation, because getHeight and getWidth read the new
-			// lotateState.
+			// rotateState.
 			if(autoRatio == 1){
 				autoAdjustHeight();
 			}else if(autoRatio == 2){
