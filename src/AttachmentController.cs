@@ -319,7 +319,7 @@ namespace Meldaria
 					}
 				}
 
-				if(pageCount > 32)
+				if(pageCount > Const.MAX_PAGE_COUNT)
 				{
 					throw new AttachmentException("EVDEFEN Driver ", "トータルのページ数は32より多いため、送信できません。", MessageBoxIcon.Warning, MessageBoxButtons.OK);	
 				}

@@ -297,9 +297,7 @@ namespace Meldaria
 
         protected override void WndProc(ref Message m)
         {
-            const int WM_COPYDATA = 0x004A;
-
-            if (m.Msg == WM_COPYDATA)
+            if (m.Msg == MESSAGES.WM_COPYDATA)
             {
                 Logger.Debug("receive WM_COPYDATA");
                 // Another program passes file names in lpData, separated by '\n'. Empty entries

@@ -79,9 +79,9 @@ namespace Meldaria
         /// <returns></returns>
 		private bool FirstRun(Process process, String msg){
             //メッセージポスト終了待ち
-            int waitTime = 60000; 
-            // The wait budget only shrinks in the sleep branch, so 60000 / 100 gives at most 600
-            // polls of about a minute in all.
+            int waitTime = Const.PROCESS_WAIT_TIMEOUT;
+            // The wait budget only shrinks in the sleep branch, so PROCESS_WAIT_TIMEOUT / 100
+            // gives at most 600 polls of about a minute in all.
             int interval = 100;
             int handle;
             while (true){
@@ -121,7 +121,7 @@ namespace Meldaria
         /// <returns></returns>
         private bool NormalRun(Process process, String msg){
             //メッセージポスト終了待ち
-            int waitTime = 60000; 
+            int waitTime = Const.PROCESS_WAIT_TIMEOUT;
             int interval = 100;
             int handle;
             while (true){
@@ -158,7 +158,7 @@ namespace Meldaria
         /// <returns></returns>
         private bool WizardRun(Process process){
             //メッセージポスト終了待ち
-            int waitTime = 60000; 
+            int waitTime = Const.PROCESS_WAIT_TIMEOUT;
             int interval = 100;
             while (true){
                 //プロセスの維持チェック
@@ -213,12 +213,12 @@ namespace Meldaria
             // The titles must match the wizard page titles exactly, because any other title keeps
             // the loop polling.
             switch (str){
-                case "プロパティウィザードの開始":
-                case "ユーザ":
-                case "メール":
-                case "接続":
-                case "ログ":
-                case "プロパティウィザードの完了":
+                case Const.WIZARD_TITLE.START:
+                case Const.WIZARD_TITLE.USER:
+                case Const.WIZARD_TITLE.MAIL:
+                case Const.WIZARD_TITLE.CONNECTION:
+                case Const.WIZARD_TITLE.LOG:
+                case Const.WIZARD_TITLE.COMPLETE:
                     return true;
                 default:
                     return false;

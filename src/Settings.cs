@@ -555,13 +555,13 @@ namespace Meldaria
                 Logger.Debug("smtpServer=" + smtpServer);
 
                 //SMTPポート番号
-                smtpPort = GetRegistry<int>("SmtpPort", (int)25);
+                smtpPort = GetRegistry<int>("SmtpPort", Const.DEFAULT_SMTP_PORT);
                 Logger.Debug("smtpPort=" + smtpPort);
 
                 // データがおかしい場合、デフォルトにする
                 if (VerifySmtpPort(smtpPort) == false)
                 {
-                    SmtpPort = 25;
+                    SmtpPort = Const.DEFAULT_SMTP_PORT;
                     Logger.Debug("reset smtpPort=" + smtpPort);
                 }
 
@@ -605,7 +605,7 @@ namespace Meldaria
                 // データがおかしい場合、デフォルトにする
                 if (VerifyWarningSize(warningSize) == false)
                 {
-                    WarningSize = 1000;
+                    WarningSize = Const.DEFAULT_WARNING_SIZE;
                     Logger.Debug("reset warningSize=" + WarningSize);
                 }
 
