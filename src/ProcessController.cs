@@ -29,7 +29,6 @@ namespace Meldaria
         private static extern int GetClassName(IntPtr hWnd, [Out] StringBuilder lpClassName, int nMaxCount); 
 
         public ProcessController() {
-			;
         }
 
         /// <summary>
@@ -255,7 +254,7 @@ namespace Meldaria
             //データをコピーメモリ構造体にセットする
             COPYDATASTRUCT data = new COPYDATASTRUCT();
             // The value 1 is passed as the message kind in dwData for the receiving window.
-            data.dwData = (IntPtr)1; // 1
+            data.dwData = (IntPtr)1;
             // lpData is sent as UTF-16, so the size is its byte count plus two for the terminating
             // zero: "\nab" gives 6 + 2 = 8.
             data.cbData = (uint)System.Text.Encoding.Unicode.GetByteCount(msg) + 2;

@@ -72,8 +72,7 @@ namespace Meldaria
                     {
                         Settings.SendCount++;
 
-                        MainForm mainForm;
-                        mainForm = new MainForm(TiffFiles);
+                        MainForm mainForm = new MainForm(TiffFiles);
                         Application.Run(mainForm);
                     }
                 }
@@ -82,8 +81,7 @@ namespace Meldaria
                 {
                     Settings.SendCount++;
 
-                    MainForm mainForm;
-                    mainForm = new MainForm(TiffFiles);
+                    MainForm mainForm = new MainForm(TiffFiles);
                     Application.Run(mainForm);
                 }
                 // 設定ウィザードから起動
@@ -213,7 +211,7 @@ namespace Meldaria
 
             if (args.Count != checkedTiffFileList.Count)
             {
-                MessageBox.Show((IWin32Window)null, "0バイトのファイルが含まれています。",
+                MessageBox.Show(null, "0バイトのファイルが含まれています。",
                         "EVDEFEN Driver ",
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Warning);

@@ -309,9 +309,9 @@ namespace Meldaria
 
 
             Console.WriteLine("Parameters: {0}", innerContent.ContentType.InternalContentType.Parameters.Count);
-            foreach (var key in innerContent.ContentType.InternalContentType.Parameters)
+            foreach (System.Collections.DictionaryEntry parameter in innerContent.ContentType.InternalContentType.Parameters)
             {
-                Console.WriteLine("{0} = {1}", ((System.Collections.DictionaryEntry)key).Key, ((System.Collections.DictionaryEntry)key).Value);
+                Console.WriteLine("{0} = {1}", parameter.Key, parameter.Value);
             }
 
             // CMS output is binary, so it needs base64. The plain entity is all 7-bit and goes out

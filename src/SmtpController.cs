@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Net.Mail;
 using System.Net;
@@ -164,15 +163,9 @@ namespace Meldaria
             Logger.Debug("body length=" + message.Body.Length);
 
             //添付リスト
-            List<string> attachments = new List<string>();
-            SecureAttachment attachment = null;
-            attachments = attachmentController.GetAttachment();
-            foreach (String attachmentPath in attachments)
+            foreach (String attachmentPath in attachmentController.GetAttachment())
             {
-                attachment = new SecureAttachment(attachmentPath);
-
-                message.Attachments.Add(attachment);
-                attachment = null;
+                message.Attachments.Add(new SecureAttachment(attachmentPath));
             }
 
             return message;
