@@ -638,7 +638,7 @@ namespace Meldaria
                 {
                     // データがおかしい場合、Falseにする
                     outputProcessLog = OutputProcessLogType.False;
-                    Logger.Debug("reset outputProgressLog=" + outputProcessLog);
+                    Logger.Debug("reset outputProcessLog=" + outputProcessLog);
                 }
 
                 //処理ログファイルパス
